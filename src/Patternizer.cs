@@ -43,7 +43,9 @@ namespace MelvoVik
             {
                 if (nStep >= scripts.Length)
                 {
-                    if (stPattern.Count == 0)
+                    // A match that completed on the last script is the longest, so it is emitted
+                    // after the loop and the fallbacks saved inside it are dropped.
+                    if ((stPattern.Count == 0) || (prevyield != null))
                         break;
                     // Scripts ran out while waiting for a longer match. Emit the saved shorter one
                     // and restart matching at its resume step.
@@ -124,7 +126,7 @@ namespace MelvoVik
 
             BasePattern patt = null;
             patternable = false;
-            int nIndex = m_nPrevIndex == -1 ? script.Index : m_nPrevIndex - script.Index;
+            int nIndex = isFirst ? script.Index : m_nPrevIndex - script.Index;
             // An insert at the front has Index -1 and gets an empty target text.
             string szTarget = ((script.Index >= 0) && (script.Index < m_szTargetTexts.Length)) ? m_szTargetTexts[script.Index] : string.Empty;
             string szSource = ((script.ValueIndex >= 0) && (script.ValueIndex < m_szSourceTexts.Length)) ? m_szSourceTexts[script.ValueIndex] : string.Empty;
