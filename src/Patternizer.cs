@@ -121,7 +121,6 @@ namespace MelvoVik
                         continue;
                     m_lstPatternable.Enqueue(pattern);
                 }
-                m_nPrevIndex = -1;
             }
 
             BasePattern patt = null;
