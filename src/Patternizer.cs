@@ -113,6 +113,7 @@ namespace MelvoVik
         {
             if (isFirst)
             {
+                m_lstPatternable.Clear();
                 PatternList.Initialize();
                 foreach (string szName in PatternList)
                 {
