@@ -87,6 +87,9 @@ namespace MelvoVik
                         isFirst = true;
                         continue;
                     }
+
+                    // Nothing matched and nothing is saved, so the next script begins a new run.
+                    isFirst = true;
                 }
 
                 // The previous step completed a match, but this step only kept patterns alive.
